@@ -1,0 +1,7 @@
+namespace Client.Remote.Interface
+{
+    public interface IFileDownloadManagerFactory
+    {
+        IFileDownloadManager Create();
+    }
+}
