@@ -23,7 +23,8 @@ namespace Client.Discord
         {
             _appConstants = appConstants;
 
-            Client = new DiscordRpcClient(_appConstants.DiscordAppId, true);
+            Client = new DiscordRpcClient(_appConstants.DiscordAppId);
+            Client.RegisterUriScheme();
 
             // This presence is set before Initialize, so it is what shows once the connection
             // comes up.

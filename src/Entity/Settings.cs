@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Client.Settings;
 using Client.ViewModel;
 using Newtonsoft.Json;
 

@@ -12,7 +12,7 @@ namespace Client.ViewModel
 
 		public event ButtonClickedHandler CloseClicked;
 
-		public DayZServerInfo Dialog => _dialog ?? (_dialog = new DayZServerInfo());
+		public DayZServerInfo Dialog => _dialog ?? (_dialog = new DayZServerInfo { DataContext = this });
 
 		private DayZServer _server;
 

@@ -116,7 +116,7 @@ namespace Client.ViewModel
 
         public async Task LoadDayz(DayZServer server)
         {
-            await _gameLauncherService.Launch(this, server, noPatch: true);
+            await _gameLauncherService.Launch(this, server, skipConnect: true);
         }
 
         public async Task ShowServerInfo(DayZServer server)

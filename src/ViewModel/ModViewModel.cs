@@ -151,7 +151,7 @@ namespace Client.ViewModel
 
         public void OpenFolder(WorkshopItem item)
         {
-            if (item.ItemState != ItemState.Installed)
+            if (item.ItemState != WorkshopItemState.Installed)
                 return;
             
             Process.Start(item.Path);

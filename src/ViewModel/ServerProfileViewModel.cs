@@ -60,7 +60,7 @@ namespace Client.ViewModel
             _dialogCoordinator = dialogCoordinator;
             _dayZLauncherService = dayZLauncherService;
             _logger = logProvider.GetLogger(nameof(ServerProfileViewModel));
-            _flowDocumentStyle = flowDocumentStyleFactory.Create("pack://application:,,,/DZSALauncher;component/MarkdownTheme.xaml");
+            _flowDocumentStyle = flowDocumentStyleFactory.Create("pack://application:,,,/MarkdownTheme.xaml");
             _flowDocumentStyle.HyperlinkClicked += async delegate(Uri uri) { await OpenExternalLink(uri.ToString()); };
             _markdownXamlConverter = markdownXamlConverter;
 
@@ -127,7 +127,7 @@ namespace Client.ViewModel
 
         public Task Play(DayZServer server)
         {
-            return _dayZLauncherService.Launch(this, server, noPatch: false);
+            return _dayZLauncherService.Launch(this, server, skipConnect: false);
         }
     }
 }

@@ -13,5 +13,7 @@ namespace Client.Workshop {
         Downloading,
         [Description("Checking")]
         Verify,
+        [Description("Installed")]
+        Installed,
     }
 }

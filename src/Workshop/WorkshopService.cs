@@ -107,3 +107,26 @@ namespace Client.Workshop
         }
     }
 }
+
+namespace Client.Workshop
+{
+    [Serializable]
+    internal class WorkshopServiceException : Exception
+    {
+        public WorkshopServiceException()
+        {
+        }
+
+        public WorkshopServiceException(string message) : base(message)
+        {
+        }
+
+        public WorkshopServiceException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        protected WorkshopServiceException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Client
+{
+    public partial class App : Application
+    {
+    }
+}

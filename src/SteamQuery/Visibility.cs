@@ -1,0 +1,8 @@
+namespace SteamQuery
+{
+    public enum Visibility
+    {
+        Public,
+        Private
+    }
+}

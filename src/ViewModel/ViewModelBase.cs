@@ -1,0 +1,6 @@
+namespace Client.ViewModel
+{
+    public abstract class ViewModelBase : ObservableObject
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using Client.Control;
+using Xunit;
+
+namespace Client.Tests
+{
+    public class EventDispatcherTests
+    {
+        [Fact]
+        public void DispatchReachesEachListenerOnceUntilDropped()
+        {
+            var dispatcher = new AppEventDispatcher();
+            var received = new List<object>();
+            EventDispatcher.EventDispatcherDelegate listener = received.Add;
+            dispatcher.AddListener("openserverprofile", listener);
+            dispatcher.AddListener("openserverprofile", listener);
+
+            dispatcher.Dispatch("openserverprofile", "a");
+            dispatcher.Dispatch("tofront", "ignored");
+            dispatcher.DropListener("openserverprofile", listener);
+            dispatcher.Dispatch("openserverprofile", "b");
+
+            Assert.Equal(new object[] { "a" }, received);
+        }
+    }
+}
