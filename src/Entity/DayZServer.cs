@@ -1,3 +1,4 @@
+using System;
 using Newtonsoft.Json;
 
 namespace Client.Entity
@@ -72,6 +73,12 @@ namespace Client.Entity
                 Set(ref _time, value);
             }
         }
+
+        /// <summary>
+        /// Time read as a time of day, for the day/night column; null when it does not parse.
+        /// </summary>
+        [JsonIgnore]
+        public DateTime? TimeOfDay => DateTime.TryParse(Time, out var time) ? time : (DateTime?) null;
 
         /// <summary>
         /// Null when an entry has no "mods" key.

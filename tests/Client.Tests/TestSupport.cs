@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using Client.Data.Interface;
 using Client.Entity;
@@ -30,6 +31,13 @@ namespace Client.Tests
     /// </summary>
     public class TestServer : DayZServer
     {
+        public static readonly ConcurrentQueue<TestServer> Created = new ConcurrentQueue<TestServer>();
+
+        public TestServer()
+        {
+            Created.Enqueue(this);
+        }
+
         protected override void OnPropertyChanged(string propertyName = null)
         {
         }
