@@ -63,7 +63,8 @@ namespace Client.Control
                 var method = target?.GetType().GetMethod(_method);
                 if (method == null)
                     return;
-                var argument = _element.ReadLocalValue(ArgumentProperty) == DependencyProperty.UnsetValue ? _element : GetArgument(_element);
+                var argumentSet = DependencyPropertyHelper.GetValueSource(_element, ArgumentProperty).BaseValueSource != BaseValueSource.Default;
+                var argument = argumentSet ? GetArgument(_element) : _element;
                 var result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { argument });
                 if (result is Task task)
                     await task;

@@ -23,6 +23,7 @@ namespace Client.Data
         private readonly IServerListDownloader _serverListDownloader;
         private readonly ISettingsService _settingsService;
         private readonly Dictionary<Type, IList> _lists = new Dictionary<Type, IList>();
+        private readonly Dictionary<Type, Task> _firstLoads = new Dictionary<Type, Task>();
 
         public ServerListProvider(IServerListDownloader serverListDownloader, ISettingsService settingsService)
         {
@@ -62,12 +63,14 @@ namespace Client.Data
         }
 
         /// <summary>
-        /// The first call loads the list; the game is named after the type (DayZServer: "dayz").
+        /// The first call loads the list, and callers meanwhile wait for that load; the game is
+        /// named after the type (DayZServer: "dayz").
         /// </summary>
         public async Task<ICollectionView> GetCollectionView<T>() where T : ServerBase
         {
-            if (!_lists.ContainsKey(typeof(T)))
-                await LoadServers<T>(typeof(T).Name.Replace("Server", "").ToLowerInvariant());
+            if (!_firstLoads.TryGetValue(typeof(T), out var load))
+                _firstLoads[typeof(T)] = load = LoadServers<T>(typeof(T).Name.Replace("Server", "").ToLowerInvariant());
+            await load;
             return CollectionViewSource.GetDefaultView(_lists[typeof(T)]);
         }
     }
