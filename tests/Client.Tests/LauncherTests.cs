@@ -26,40 +26,6 @@ namespace Client.Tests
 {
     public class LauncherTests
     {
-        private class TestSettingsService : ISettingsService
-        {
-            public readonly Settings Settings = new TestSettings();
-            public int Saves;
-            public void LoadSettings() { }
-            public void SaveSettings() => Saves++;
-            public Settings GetSettings() => Settings;
-        }
-
-        /// <summary>
-        /// Answers every question with Answer and every password prompt with "secret".
-        /// </summary>
-        private class AnsweringDialogs : IDialogCoordinator
-        {
-            public MessageDialogResult Answer = MessageDialogResult.Affirmative;
-            public readonly List<string> Titles = new List<string>();
-
-            public Task<MessageDialogResult> ShowMessageAsync(object context, string title, string message, MessageDialogStyle style = MessageDialogStyle.Affirmative, MetroDialogSettings settings = null)
-            {
-                Titles.Add(title);
-                return Task.FromResult(Answer);
-            }
-
-            public Task<string> ShowInputAsync(object context, string title, string message, MetroDialogSettings settings = null)
-            {
-                Titles.Add(title);
-                return Task.FromResult("secret");
-            }
-
-            public Task<ProgressDialogController> ShowProgressAsync(object context, string title, string message, bool isCancelable = false, MetroDialogSettings settings = null) => throw new NotSupportedException();
-            public Task ShowMetroDialogAsync(object context, object dialog, MetroDialogSettings settings = null) => throw new NotSupportedException();
-            public Task HideMetroDialogAsync(object context, object dialog, MetroDialogSettings settings = null) => throw new NotSupportedException();
-        }
-
         /// <summary>
         /// Stands for Steam: the given items, installed and subscribed.
         /// </summary>
