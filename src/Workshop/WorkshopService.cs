@@ -7,6 +7,7 @@ using Steamworks.Ugc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -106,10 +107,7 @@ namespace Client.Workshop
             SteamUGC.Download(id, true);
         }
     }
-}
 
-namespace Client.Workshop
-{
     [Serializable]
     internal class WorkshopServiceException : Exception
     {
@@ -125,7 +123,7 @@ namespace Client.Workshop
         {
         }
 
-        protected WorkshopServiceException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+        protected WorkshopServiceException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }
