@@ -16,11 +16,11 @@ namespace Client.Tests
             first.Attach();
 
             var secondExited = false;
-            new SingleInstance(name, "dzsal://1.2.3.4:27016", () => secondExited = true).Attach();
+            new SingleInstance(name, "link://1.2.3.4:27016", () => secondExited = true).Attach();
 
             Assert.True(secondExited);
             Assert.Same(received.Task, await Task.WhenAny(received.Task, Task.Delay(10000)));
-            Assert.Equal("dzsal://1.2.3.4:27016", received.Task.Result);
+            Assert.Equal("link://1.2.3.4:27016", received.Task.Result);
         }
     }
 }
