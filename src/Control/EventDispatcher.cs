@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Client.Control.Interface;
 
 namespace Client.Control {
@@ -36,9 +37,9 @@ namespace Client.Control {
         public void Dispatch(string evtName, object evt) {
             if(!_listeners.TryGetValue(evtName, out var list))
                 return;
-            // Callbacks run in registration order. Adding or dropping a listener for this event
-            // during dispatch changes the list, and foreach then throws.
-            foreach(var callback in list) {
+            // Callbacks run in registration order. A listener added or dropped for this event
+            // during dispatch takes effect from the next dispatch on.
+            foreach(var callback in list.ToArray()) {
                 callback(evt);
             }
         }

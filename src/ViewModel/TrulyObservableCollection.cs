@@ -51,6 +51,14 @@ namespace Client.ViewModel
 			OnCollectionChanged(args);
 		}
 
+		protected override void ClearItems()
+		{
+			// Clear raises Reset without the old items, so they are let go here.
+			foreach (var item in this)
+				item.PropertyChanged -= ItemPropertyChanged;
+			base.ClearItems();
+		}
+
 		internal void AddRange(IEnumerable<T> items)
 		{
 			foreach (T item in items)

@@ -22,5 +22,20 @@ namespace Client.Tests
 
             Assert.Equal(new object[] { "a" }, received);
         }
+
+        [Fact]
+        public void AListenerThatDropsItselfLetsTheOthersRun()
+        {
+            var dispatcher = new AppEventDispatcher();
+            var received = new List<object>();
+            EventDispatcher.EventDispatcherDelegate once = null;
+            once = evt => dispatcher.DropListener("tofront", once);
+            dispatcher.AddListener("tofront", once);
+            dispatcher.AddListener("tofront", received.Add);
+
+            dispatcher.Dispatch("tofront", true);
+
+            Assert.Equal(new object[] { true }, received);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -94,6 +95,27 @@ namespace Client.Tests
 
             Assert.Equal(new[] { "Unsubscribe", "Unsubscribe" }, dialogs.Titles);
             Assert.Equal(new ulong[] { 42 }, workshop.Unsubscribed);
+        }
+
+        private class Changing : INotifyPropertyChanged
+        {
+            public event PropertyChangedEventHandler PropertyChanged;
+            public void Change() => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Title"));
+        }
+
+        [Fact]
+        public void ModsClearedFromTheListNoLongerRaiseChanges()
+        {
+            var mods = new TrulyObservableCollection<Changing>();
+            var mod = new Changing();
+            mods.Add(mod);
+            mods.Clear();
+            var changes = 0;
+            mods.CollectionChanged += (sender, args) => changes++;
+
+            mod.Change();
+
+            Assert.Equal(0, changes);
         }
     }
 }
