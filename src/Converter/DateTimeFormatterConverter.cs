@@ -9,9 +9,9 @@ namespace Client.Converter {
             // DateTime.MinValue is treated like null.
             if(dt == null || dt == DateTime.MinValue)
                 return null;
-            var span = DateTime.Now - dt.Value;
             // The absolute value makes future times also read "ago".
-            var seconds = Math.Abs(span.TotalSeconds);
+            var span = (DateTime.Now - dt.Value).Duration();
+            var seconds = span.TotalSeconds;
 
             if(seconds < 1)
                 return "just now";

@@ -19,7 +19,7 @@ namespace Client.Converter {
             // The parameter must be the text "Day" or "Night". Null throws.
             var parameters = (Parameters)Enum.Parse(typeof(Parameters), (string)parameter ?? throw new InvalidOperationException());
             // broadly assume day is 7AM-7PM
-            if(time.Value.Hour is < 7 or > 19)
+            if(time.Value.Hour is < 7 or >= 19)
                 return parameters == Parameters.Night;
             return parameters == Parameters.Day;
         }

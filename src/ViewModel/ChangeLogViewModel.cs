@@ -39,7 +39,7 @@ namespace Client.ViewModel
             ChangeLogCategory channelLog = await _changeLogProvider.GetChangeLog();
             ChangeLog = channelLog.Topics.Where(topic => !topic.Deleted).OrderByDescending(topic => topic.Timestamp).Take(20).ToArray();
             
-            int latestChangeLogId = ChangeLog.Max(topic => topic.Id);
+            int latestChangeLogId = ChangeLog.Select(topic => topic.Id).DefaultIfEmpty().Max();
             int seenChangeLogId = _settingsService.GetSettings().ChangeLogSeen;
 
             if (latestChangeLogId > seenChangeLogId)

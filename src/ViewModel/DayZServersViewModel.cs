@@ -50,7 +50,7 @@ namespace Client.ViewModel
                 richPresenceService.Client.OnJoin += async delegate (object sender, JoinMessage args)
                 {
                     ServerEndpoint serverEndpoint = JsonConvert.DeserializeObject<ServerEndpoint>(args.Secret);
-                    DayZServer server = Servers.SourceCollection.Cast<DayZServer>().FirstOrDefault(s => s.Endpoint.Ip == serverEndpoint.Ip && s.Endpoint.Port == serverEndpoint.Port);
+                    DayZServer server = Servers?.SourceCollection.Cast<DayZServer>().FirstOrDefault(s => s.Endpoint.Ip == serverEndpoint.Ip && s.Endpoint.Port == serverEndpoint.Port);
                     if (server == null)
                         return;
                     

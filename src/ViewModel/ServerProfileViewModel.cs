@@ -77,12 +77,13 @@ namespace Client.ViewModel
 
         public async Task Loaded()
         {
-            if (Server == null)
+            var server = Server;
+            if (server == null)
                 return;
 
             try
             {
-                ServerProfile = await _apiClient.Get<ServerProfile>($"profile/dayz/{Server.Endpoint.Ip}:{Server.Endpoint.Port}");
+                ServerProfile = await _apiClient.Get<ServerProfile>($"profile/dayz/{server.Endpoint.Ip}:{server.Endpoint.Port}");
 
                 if (!string.IsNullOrWhiteSpace(ServerProfile.Description))
                     ServerDescription = _markdownXamlConverter.Convert(ServerProfile.Description, _flowDocumentStyle);
@@ -92,7 +93,7 @@ namespace Client.ViewModel
             }
             catch (Exception e)
             {
-                _logger.Error($"failed to get profile for {Server.Endpoint.Ip}:{Server.Endpoint.Port}");
+                _logger.Error($"failed to get profile for {server.Endpoint.Ip}:{server.Endpoint.Port}");
                 _logger.Error(e);
             }
         }
