@@ -28,15 +28,15 @@ namespace Client.Converter {
             // Log of zero is negative infinity, so zero returns early, before the suffix index is
             // computed.
             if(byteCount == 0)
-                return  "0" + suffix[0];
-            var num = Math.Abs(byteCount);
+                return "0" + suffix[0];
+            var magnitude = Math.Abs(byteCount);
             // Picks the largest suffix not above the magnitude. For example, 1536 gives
             // floor(log1024 1536) = 1, which is KB.
-            var place = System.Convert.ToInt32(Math.Floor(Math.Log(num, 1024)));
+            var place = System.Convert.ToInt32(Math.Floor(Math.Log(magnitude, 1024)));
             // 1536 / 1024 = 1.5, so the result is "1.5KB". The invariant culture always gives a
             // dot decimal separator.
-            var num1 = Math.Round(num / Math.Pow(1024, place), dp);
-            return (Math.Sign(byteCount) * num1).ToString(CultureInfo.InvariantCulture) + suffix[place];
+            var scaled = Math.Round(magnitude / Math.Pow(1024, place), dp);
+            return (Math.Sign(byteCount) * scaled).ToString(CultureInfo.InvariantCulture) + suffix[place];
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Client.Steam
 
         public SteamQueryService(ILogProvider logProvider)
         {
-            _logger = logProvider.GetLogger("WorkshopService");
+            _logger = logProvider.GetLogger("SteamQueryService");
         }
 
         public ServerInfo QueryServer(IPEndPoint endPoint)

@@ -80,10 +80,10 @@ namespace Client.Steam
                 using (var searcher =
                     new ManagementObjectSearcher(query))
                 {
-                    foreach (ManagementObject oReturn in searcher.Get())
+                    foreach (ManagementObject process in searcher.Get())
                     {
                         var args = new object[2];
-                        oReturn.InvokeMethod("GetOwner", args);
+                        process.InvokeMethod("GetOwner", args);
                         return args[0].ToString();
                     }
                 }

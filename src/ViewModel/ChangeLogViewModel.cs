@@ -36,8 +36,8 @@ namespace Client.ViewModel
             if (await _updateChecker.HasUpdate())
                 return;
 
-            ChangeLogCategory channelLog = await _changeLogProvider.GetChangeLog();
-            ChangeLog = channelLog.Topics.Where(topic => !topic.Deleted).OrderByDescending(topic => topic.Timestamp).Take(20).ToArray();
+            ChangeLogCategory changeLogCategory = await _changeLogProvider.GetChangeLog();
+            ChangeLog = changeLogCategory.Topics.Where(topic => !topic.Deleted).OrderByDescending(topic => topic.Timestamp).Take(20).ToArray();
             
             int latestChangeLogId = ChangeLog.Select(topic => topic.Id).DefaultIfEmpty().Max();
             int seenChangeLogId = _settingsService.GetSettings().ChangeLogSeen;

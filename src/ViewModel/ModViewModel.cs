@@ -118,12 +118,12 @@ namespace Client.ViewModel
                     }
                 }
 
-                foreach (WorkshopItem modsSource in _mods.ToArray())
+                foreach (WorkshopItem mod in _mods.ToArray())
                 {
-                    WorkshopItem item = Array.Find(items, i => i.WorkshopId == modsSource.WorkshopId);
+                    WorkshopItem item = Array.Find(items, i => i.WorkshopId == mod.WorkshopId);
 
                     if (item == null)
-                        Application.Current.Dispatcher?.Invoke(() => _mods.Remove(modsSource));
+                        Application.Current.Dispatcher?.Invoke(() => _mods.Remove(mod));
                 }
             }
             catch (Exception e)
