@@ -13,8 +13,7 @@ namespace Client.Control {
             base.OnSorting(eventArgs);
             if (Sorted == null)
                 return;
-            var sortedColumn = eventArgs.Column;
-            Sorted(this, new ValueEventArgs<DataGridColumn>(sortedColumn));
+            Sorted(this, new ValueEventArgs<DataGridColumn>(eventArgs.Column));
         }
 
         /// <summary>

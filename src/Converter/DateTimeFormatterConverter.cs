@@ -37,11 +37,9 @@ namespace Client.Converter {
                 return months > 1 ? months + " months ago" : "one month ago";
             }
 
-            {
-                // From 360 days on, years come from Days / 365, so 370 days gives "one year ago".
-                var years = (int) Math.Floor((double) span.Days / 365);
-                return years > 1 ? years + " years ago" : "one year ago";
-            }
+            // From 360 days on, years come from Days / 365, so 370 days gives "one year ago".
+            var years = (int) Math.Floor((double) span.Days / 365);
+            return years > 1 ? years + " years ago" : "one year ago";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) { throw new NotImplementedException(); }

@@ -200,7 +200,7 @@ namespace Client.Entity
         [JsonProperty("activefilters")]
         public ActiveFilter ActiveFilters
         {
-            // No fallback here, so this is null when "activefilters" is missing.
+            // No fallback here, so this is no filter (0) when "activefilters" is missing.
             get => _activeFilters;
             set
             {

@@ -32,7 +32,7 @@ namespace Client.Remote
 
         public async Task<T> Get<T>(string path, int version = 1)
         {
-            var headers = new  Dictionary<string, string>
+            var headers = new Dictionary<string, string>
             {
                 {"x-launcher-guid", _settings.Guid},
                 {"x-launcher-version", FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).ProductVersion}
@@ -46,7 +46,6 @@ namespace Client.Remote
                 Error = (sender, args) =>
                 {
                     args.ErrorContext.Handled = true;
-                    return;
                 }
             });
             if (apiResponse.Status == ApiResponseStatus.Error)

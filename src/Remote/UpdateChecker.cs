@@ -32,14 +32,7 @@ namespace Client.Remote
 
         private async Task<UpdateResponse> GetRemoteVersion()
         {
-            var remoteVersionResponse = _remoteVersionResponse;
-            if (remoteVersionResponse == null)
-            {
-                remoteVersionResponse = await _apiClient.Get<UpdateResponse>("version");
-                _remoteVersionResponse = remoteVersionResponse;
-            }
-
-            return remoteVersionResponse;
+            return _remoteVersionResponse ??= await _apiClient.Get<UpdateResponse>("version");
         }
 
         public async Task<string> GetUpdateUrl()

@@ -42,8 +42,7 @@ namespace Client.Util
             // caught here.
             try
             {
-                var mainKeyPath = $@"Software\Classes\{Protocol}";
-                using (var dzsalKey = Registry.CurrentUser.CreateSubKey(mainKeyPath))
+                using (var dzsalKey = Registry.CurrentUser.CreateSubKey(keyName))
                 {
                     dzsalKey.SetValue("", "URL:dzsal Protocol");
                     // An empty "URL Protocol" value is what marks this class key as a link scheme
@@ -52,7 +51,7 @@ namespace Client.Util
 
                     using (var commandKey = dzsalKey.CreateSubKey(@"shell\open\command"))
                     {
-                        commandKey.SetValue("", $"\"{exePath}\" \"%1\"");
+                        commandKey.SetValue("", command);
                     }
                 }
 
