@@ -8,7 +8,7 @@ using System.Linq;
 namespace Client.ViewModel
 {
 	/// <summary>
-	/// A proper observable observable collection. ObservableCollection doesn't raise CollectionChanged events if items are modified.
+	/// A proper observable collection. ObservableCollection doesn't raise CollectionChanged events if items are modified.
 	/// </summary>
 	public sealed class TrulyObservableCollection<T> : ObservableCollection<T> where T : INotifyPropertyChanged
 	{
@@ -17,7 +17,7 @@ namespace Client.ViewModel
 		/// </summary>
 		public TrulyObservableCollection()
 		{
-			CollectionChanged += FullObservableCollectionCollectionChanged;
+			CollectionChanged += TrulyObservableCollectionCollectionChanged;
 		}
 
 		/// <summary>
@@ -33,8 +33,8 @@ namespace Client.ViewModel
 			return this.FirstOrDefault(predicate);
 		}
 
-		private void FullObservableCollectionCollectionChanged(object sender,
-															   NotifyCollectionChangedEventArgs e)
+		private void TrulyObservableCollectionCollectionChanged(object sender,
+															    NotifyCollectionChangedEventArgs e)
 		{
 			if (e.NewItems != null)
 				foreach (var item in e.NewItems)
